@@ -98,6 +98,7 @@ public class ChallengeTimer : MonoBehaviour {
 	public void Update() {
 		if(!playing || paused) return;
 		
+		DoTimerLabel();
 		timeTaken += Time.deltaTime;
 		
 		// medal counts the limits passed (0 gold, 1 silver, 2 bronze, 3 failed), and moves at most
