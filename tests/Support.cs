@@ -7,9 +7,13 @@ using Xunit;
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
 static class Support {
-	// Starts the host with these prefs and builds that scene.
+	public static bool iphone;
+	public static readonly string PrefsFile = Path.Combine(Path.GetTempPath(), "cube-puzzle-test-prefs.txt");
+
+	// Starts the host afresh with these prefs and builds that scene.
 	public static void Scene(int level, params (string key, object value)[] prefs) {
-		Host.Start();
+		File.Delete(PrefsFile);
+		Host.Start(PrefsFile, 1, 1024, 768, iphone);
 		foreach (var p in prefs) PlayerPrefs.values[p.key] = p.value;
 		Engine.Load(level);
 	}
