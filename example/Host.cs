@@ -73,9 +73,16 @@ public static class Host {
 		return GameObject.Find(name) ?? Engine.objects.FirstOrDefault(o => o.name == name) ?? throw new ArgumentException("no object " + name);
 	}
 
+	// Active and not on a panel that was dismissed off screen.
+	static bool Visible(GameObject go) {
+		for (Transform t = go.transform; t; t = t.parent)
+			if (t.GetComponent<UIPanel>() is UIPanel p && p && !p.shown) return false;
+		return go.active;
+	}
+
 	// The user taps the object: its EZ GUI control, or OnMouseUp.
 	public static void Tap(string name) {
-		GameObject go = GameObject.Find(name) ?? throw new ArgumentException("nothing shown named " + name);
+		GameObject go = Engine.objects.FirstOrDefault(o => o.name == name && Visible(o)) ?? throw new ArgumentException("nothing shown named " + name);
 		UIButton button = go.GetComponent<UIButton>();
 		if (button) button.Tap();
 		else go.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
@@ -104,7 +111,7 @@ public static class Host {
 	// What a user sees: the scene, visible labels, panels shown, the selected cube and the music.
 	public static SortedDictionary<string, string> Snapshot() {
 		SortedDictionary<string, string> s = new SortedDictionary<string, string> { ["scene"] = Application.loadedLevel.ToString() };
-		foreach (GameObject go in Engine.objects.Where(o => o.active)) {
+		foreach (GameObject go in Engine.objects.Where(Visible)) {
 			string text = go.GetComponent<SpriteText>()?.text ?? go.guiText?.text;
 			if (!string.IsNullOrEmpty(text) && (go.GetComponent<SpriteText>() == null || go.renderer.enabled)) s["label " + go.name] = text;
 			if (go.GetComponent<UIPanel>() && go.GetComponent<UIPanel>().shown) s["panel " + go.name] = "shown";

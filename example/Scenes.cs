@@ -10,7 +10,8 @@ public static class Scenes {
 		if (level == 0) Loader();
 		else if (level == 1) MainMenu();
 		else if (level == 2) Game();
-		else LevelMenu(level - 2);
+		else if (level <= 6) LevelMenu(level - 2);
+		else Debug.Log("no scene " + level);
 	}
 
 	static TextAsset Levels() {
@@ -122,6 +123,7 @@ public static class Scenes {
 		effects.imageEffect = cam.AddComponent<ImageEffectBase>();
 		effects.postEffect = cam.AddComponent<PostEffectsBase>();
 
+		Add<LevelLoader>("Loader");
 		UIPanelManager menu = Add<UIPanelManager>("MenuManager");
 		GameObject main = Panel("mainPanel", menu).gameObject;
 		GameObject options = Panel("optionsPanel", menu, false, true).gameObject;
@@ -134,7 +136,8 @@ public static class Scenes {
 		play.levelToLoad = 2;
 		play.mdelay = 0.5f;
 		btnPanelControl loading = Chain("Loading", menu, null, main);
-		loading.showSpinner = true;
+		loading.children = new[] { Add<btnPanelControl>("Spinner", main) };
+		loading.children[0].showSpinner = true;
 		play.children = new[] { loading };
 		Button<btnResume>("Resume", main).mdelay = 0.5f;
 		setupGroupLevelBtns groups = Shown("GroupButtons", main).AddComponent<setupGroupLevelBtns>();

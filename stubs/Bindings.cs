@@ -14,7 +14,7 @@ public static class EtceteraBinding {
 public enum GameCenterLeaderboardTimeScope { Today, Week, AllTime }
 
 public static class GameCenterBinding {
-	static bool signedIn;
+	internal static bool signedIn;
 	public static bool isGameCenterAvailable() { return true; }
 	public static bool isPlayerAuthenticated() { return signedIn; }
 	public static void authenticateLocalPlayer() { signedIn = true; Debug.Log("Game Center: signed in"); }

@@ -249,6 +249,7 @@ namespace UnityEngine {
 		public static void Reset() {
 			foreach (GameObject go in objects.ToArray()) Object.Destroy(go);
 			PlayerPrefs.values.Clear();
+			GameCenterBinding.signedIn = false;
 			Time.time = 0;
 			pendingLevel = -1;
 		}

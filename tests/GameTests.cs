@@ -47,7 +47,7 @@ public class GameTests {
 
 	[Fact]
 	public void PlayingALevelMovesCubesCountsThemHomeAndStoresTheWin() {
-		SpinMenuItem smi = Level(0);
+		SpinMenuItem smi = Level(0, ("sfxCubeMute", 0));
 		Assert.Equal("0 of 2", smi.labelScore.Text);
 		Assert.Equal("pebble", smi.labelLabel.Text);
 		GameObject cube = smi.cubes[0];
@@ -73,6 +73,7 @@ public class GameTests {
 		Assert.Equal(4000 + moves, Support.Get<scoreCalculator>("ScoreKeeper").moveScores[0]);
 		Assert.Equal(-1, PlayerPrefs.GetInt("resumeLevel"));
 		Assert.True(smi.sfxWin.isPlaying);
+		Assert.Equal(1.25f, smi.sfxCube.pitch);
 	}
 
 	[Fact]
@@ -128,6 +129,7 @@ public class GameTests {
 		SpinMenuItem smi = Level(0, ("pebble_moves", 0), ("pebble_time", 0.01f), ("pebble_spins", 5), ("sfxMute", 1));
 		WinByOneMove(smi);
 		Assert.False(smi.sfxWin.isPlaying);
+		Assert.Equal(1f, smi.sfxCube.pitch);
 		Assert.Equal(0, PlayerPrefs.GetInt("pebble_moves"));
 		Assert.Equal(0.01f, PlayerPrefs.GetFloat("pebble_time"));
 		Assert.Equal(0, PlayerPrefs.GetInt("pebble_spins"));
@@ -163,6 +165,11 @@ public class GameTests {
 		Host.Frames(60);
 		Assert.Equal(0f, Quaternion.Angle(smi.item.transform.rotation, Quaternion.Euler(-90, 0, 0) * Quaternion.Euler(0, 90, 0)), 2);
 		Assert.Null(smi.selected);
+		Host.Key(KeyCode.E, 120);
+		Assert.InRange(smi.pCamera.transform.position.z, -40f, -39f);
+		Host.Key(KeyCode.Q, 150);
+		Assert.InRange(smi.pCamera.transform.position.z, -71f, -70f);
+		Assert.Equal(smi.pCamera.transform.position.z, smi.haloCamera.transform.position.z);
 	}
 
 	[Fact]
