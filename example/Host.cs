@@ -112,9 +112,11 @@ public static class Host {
 	public static SortedDictionary<string, string> Snapshot() {
 		SortedDictionary<string, string> s = new SortedDictionary<string, string> { ["scene"] = Application.loadedLevel.ToString() };
 		foreach (GameObject go in Engine.objects.Where(Visible)) {
-			string text = go.GetComponent<SpriteText>()?.text ?? go.guiText?.text;
-			if (!string.IsNullOrEmpty(text) && (go.GetComponent<SpriteText>() == null || go.renderer.enabled)) s["label " + go.name] = text;
-			if (go.GetComponent<UIPanel>() && go.GetComponent<UIPanel>().shown) s["panel " + go.name] = "shown";
+			SpriteText sprite = go.GetComponent<SpriteText>();
+			UIPanel panel = go.GetComponent<UIPanel>();
+			string text = sprite ? sprite.text : go.guiText?.text;
+			if (!string.IsNullOrEmpty(text) && (!sprite || go.renderer.enabled)) s["label " + go.name] = text;
+			if (panel && panel.shown) s["panel " + go.name] = "shown";
 		}
 		SpinMenuItem smi = Game();
 		if (smi) s["selected"] = smi.selected ? smi.selected.name + " at " + smi.selected.transform.position : "none";

@@ -134,7 +134,7 @@ public class MenuTests {
 		Host.Frames(1);
 		LevelMenuController bg = Support.Get<LevelMenuController>("LevelMenu");
 		int shown = Enumerable.Range(0, 6).Count(i => Support.Get("BgCube" + i).active);
-		string level = Levels.Split('>').Where(l => l.Split(':')[0].EndsWith("_" + bg.currGroup)).ElementAt(bg.currLevel);
+		string level = bg.levels.text.Split('>').Where(l => l.Split(':')[0].EndsWith("_" + bg.currGroup)).ElementAt(bg.currLevel);
 		Assert.InRange(bg.currGroup, 1, 4);
 		Assert.Equal(level.Split(',').Length, shown);
 		Material shape = Support.Get("BgCube0").renderer.sharedMaterial;
@@ -149,8 +149,6 @@ public class MenuTests {
 		Host.Frames(30);
 		Assert.Equal(paused, cube.rotation);
 	}
-
-	static string Levels { get { return System.IO.File.ReadAllText(System.IO.Path.Combine(System.AppContext.BaseDirectory, "levels.txt")); } }
 
 	[Fact]
 	public void TexturesPlayForwardThenBack() {
