@@ -80,16 +80,18 @@ public static class Host {
 		return go.active;
 	}
 
-	// The user taps the object: its EZ GUI control, or OnMouseUp.
+	// The user taps the object: its EZ GUI control, or OnMouseUp, as the input of one frame.
 	public static void Tap(string name) {
 		GameObject go = Engine.objects.FirstOrDefault(o => o.name == name && Visible(o)) ?? throw new ArgumentException("nothing shown named " + name);
 		UIButton button = go.GetComponent<UIButton>();
 		if (button) button.Tap();
 		else go.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
+		Frame();
 	}
 
 	public static void Call(string name, string method, string arg = null) {
 		Named(name).SendMessage(method, arg, SendMessageOptions.RequireReceiver);
+		Frame();
 	}
 
 	// Sets a field or property of the object's scripts, as the scene's inspector does.

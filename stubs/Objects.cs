@@ -217,18 +217,36 @@ namespace UnityEngine {
 					}
 		}
 
-		// One frame: Awake, OnEnable, Start, OnBecameVisible, Update and LateUpdate, then a pending load.
-		public static void Frame() {
-			Time.time += Time.deltaTime;
+		// Awake, OnEnable and Start of the objects that became active since the last pass.
+		static void Activate() {
 			foreach (GameObject go in objects.ToArray())
 				if (!go.active)
-					foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>()) b.enabledSeen = b.visibleSeen = false;
+					foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>()) b.enabledSeen = false;
 			Each(b => !b.awoken && (b.awoken = true), "Awake");
 			Each(b => !b.enabledSeen && (b.enabledSeen = true), "OnEnable");
 			Each(b => !b.started && (b.started = true), "Start");
-			Each(b => !b.visibleSeen && b.renderer && b.renderer.enabled && (b.visibleSeen = true), "OnBecameVisible");
+		}
+
+		// Drawn: active, with an enabled renderer, and not on an EZ GUI panel dismissed off screen.
+		static bool OnScreen(MonoBehaviour b) {
+			if (!b.gameObject.active || !b.renderer || !b.renderer.enabled) return false;
+			for (Transform t = b.transform; t; t = t.parent)
+				if (t.GetComponent<UIPanel>() is UIPanel p && !p.shown) return false;
+			return true;
+		}
+
+		// One frame: the activation calls, Update and LateUpdate, the activation calls of what became
+		// active during them, OnBecameVisible as the frame is drawn, then a pending load.
+		public static void Frame() {
+			Time.time += Time.deltaTime;
+			Activate();
 			Each(b => true, "Update");
 			Each(b => true, "LateUpdate");
+			Activate();
+			foreach (GameObject go in objects.ToArray())
+				foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>())
+					if (!OnScreen(b)) b.visibleSeen = false;
+			Each(b => !b.visibleSeen && OnScreen(b) && (b.visibleSeen = true), "OnBecameVisible");
 			if (pendingLevel >= 0) {
 				int level = pendingLevel;
 				pendingLevel = -1;

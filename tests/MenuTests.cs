@@ -6,13 +6,13 @@ using Xunit;
 public class MenuTests {
 	static AudioSource Music { get { return GameObject.Find("AudioSequencer").GetComponent<AudioSource>(); } }
 
-	// From the loader to the main menu with its panel brought in.
+	// From the loader to the main menu, up to the frame that brings its panel in.
 	static void Menu(bool iphone = false, params (string, object)[] prefs) {
 		Support.iphone = iphone;
 		try {
 			Support.Scene(0, prefs);
 			Host.Frames(1);
-			Host.Frames(102);
+			Host.Frames(101);
 		} finally { Support.iphone = false; }
 	}
 
@@ -77,8 +77,9 @@ public class MenuTests {
 
 	[Fact]
 	public void OptionsSetAndSaveVolumesResetClearsRecordsAndCancelRestoresThem() {
-		Menu(false, ("musicVol", 5), ("sfxVol", 2), ("pebble_moves", 3), ("pillar_moves", 4), ("ledge_moves", 4), ("fork_moves", 4), ("twist_moves", 4), ("gate_moves", 4));
+		Menu(false, ("musicVol", 5), ("sfxVol", 2), ("resumeLevel", 0), ("pebble_moves", 3), ("pillar_moves", 4), ("ledge_moves", 4), ("fork_moves", 4), ("twist_moves", 4), ("gate_moves", 4));
 		Assert.True(Support.Get<UIButton>("Group2").controlIsEnabled);
+		Assert.True(Support.Get<UIButton>("Resume").controlIsEnabled);
 		Host.Tap("Options");
 		Host.Frames(1);
 		Assert.Equal(5f, Support.Get<btnResetScores>("optionsPanel").mVol);
@@ -102,6 +103,10 @@ public class MenuTests {
 		Assert.Equal(-1, PlayerPrefs.GetInt("resumeLevel"));
 		Assert.False(Support.Get<UIButton>("Group2").controlIsEnabled);
 		Assert.True(Support.Get<UIPanel>("optionsPanel").shown);
+		Host.Tap("OptionsBack");
+		Host.Tap("Resume");
+		Host.Frames(40);
+		Assert.Equal(1, Application.loadedLevel);
 	}
 
 	[Fact]
