@@ -217,15 +217,16 @@ namespace UnityEngine {
 					}
 		}
 
-		// Awake, OnEnable and Start of the objects that became active since the last pass.
+		// Awake and OnEnable of the objects that became active since the last pass.
 		static void Activate() {
 			foreach (GameObject go in objects.ToArray())
 				if (!go.active)
 					foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>()) b.enabledSeen = false;
 			Each(b => !b.awoken && (b.awoken = true), "Awake");
 			Each(b => !b.enabledSeen && (b.enabledSeen = true), "OnEnable");
-			Each(b => !b.started && (b.started = true), "Start");
 		}
+
+		static void Start() { Each(b => !b.started && (b.started = true), "Start"); }
 
 		// Drawn: active, with an enabled renderer, and not on an EZ GUI panel dismissed off screen.
 		static bool OnScreen(MonoBehaviour b) {
@@ -235,14 +236,17 @@ namespace UnityEngine {
 			return true;
 		}
 
-		// One frame: the activation calls, Update and LateUpdate, the activation calls of what became
-		// active during them, OnBecameVisible as the frame is drawn, then a pending load.
+		// One frame: Awake, OnEnable and Start, Update and LateUpdate, the same calls for what became
+		// active during them, OnBecameVisible as the frame is drawn, then a pending load, whose scene
+		// gets Awake and OnEnable as it loads.
 		public static void Frame() {
 			Time.time += Time.deltaTime;
 			Activate();
+			Start();
 			Each(b => true, "Update");
 			Each(b => true, "LateUpdate");
 			Activate();
+			Start();
 			foreach (GameObject go in objects.ToArray())
 				foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>())
 					if (!OnScreen(b)) b.visibleSeen = false;
@@ -251,6 +255,7 @@ namespace UnityEngine {
 				int level = pendingLevel;
 				pendingLevel = -1;
 				Load(level);
+				Activate();
 			}
 		}
 

@@ -54,6 +54,14 @@ public class MenuTests {
 	}
 
 	[Fact]
+	public void TheLoaderOfAJustLoadedMenuOpensAGroupMenu() {
+		Support.Scene(0);
+		Host.Frames(1);
+		Host.Call("Loader", "LoadLevelMenu", "1");
+		Assert.Equal(3, Application.loadedLevel);
+	}
+
+	[Fact]
 	public void AClickOnAGuiTextureButtonReachesItThroughTheTouchController() {
 		Menu();
 		Assert.Equal("open http://twitter.com/examplestudio\n", Support.Printed(() => Host.Click(50, 30)).Replace("\r", ""));
