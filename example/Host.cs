@@ -137,9 +137,38 @@ public static class Host {
 		if (smi && smi.origins != null) {
 			foreach (var o in smi.cubes.Select((c, i) => ("cube " + i, c)).Concat(smi.origins.Select((c, i) => ("slot " + i, c)))) {
 				Vector3 p = o.c.transform.position, q = smi.pCamera.WorldToScreenPoint(p);
-				b.AppendLine(string.Format(inv, "{0}: world {1} screen ({2:F0}, {3:F0})", o.Item1, p, q.x, q.y));
+				string alpha = o.c.renderer && o.c.renderer.sharedMaterial ? string.Format(inv, " alpha {0:0.##}", o.c.renderer.sharedMaterial.color.a) : "";
+				b.AppendLine(string.Format(inv, "{0}: world {1} screen ({2:F0}, {3:F0}){4}", o.Item1, p, q.x, q.y, alpha));
 			}
 		}
+		return b.ToString();
+	}
+
+	static string Rgba(Color c) { return string.Format(inv, "({0:0.##}, {1:0.##}, {2:0.##}, {3:0.##})", c.r, c.g, c.b, c.a); }
+
+	// Euler angles in the engine's order (z, then x, then y), from where the rotation takes the axes.
+	static Vector3 Euler(Quaternion q) {
+		Vector3 f = q * Vector3.forward, r = q * new Vector3(1, 0, 0), u = q * new Vector3(0, 1, 0);
+		Func<double, float> deg = a => (float)((a * Mathf.Rad2Deg % 360 + 360) % 360);
+		return new Vector3(deg(Math.Asin(Math.Clamp(-f.y, -1, 1))), deg(Math.Atan2(f.x, f.z)), deg(Math.Atan2(r.y, u.y)));
+	}
+
+	// One object as a user would see it: where it is, how it is drawn and what it holds.
+	public static string Show(string name) {
+		GameObject go = Named(name);
+		StringBuilder b = new StringBuilder();
+		b.AppendLine(name + ": active " + go.active + ", on screen " + Visible(go));
+		b.AppendLine("  position " + go.transform.position + ", rotation " + Euler(go.transform.rotation));
+		b.AppendLine("  components " + string.Join(", ", go.GetComponents(typeof(Component)).Select(c => c.GetType().Name)));
+		Material m = go.renderer ? go.renderer.sharedMaterial : null;
+		if (go.renderer) b.AppendLine("  renderer " + (go.renderer.enabled ? "on" : "off") + (m ? ", colour " + Rgba(m.color) + ", texture " + (m.mainTexture ? m.mainTexture.name : "none") : ""));
+		if (go.guiTexture) b.AppendLine("  GUITexture colour " + Rgba(go.guiTexture.color) + ", texture " + (go.guiTexture.texture ? go.guiTexture.texture.name : "none"));
+		Camera cam = go.GetComponent<Camera>();
+		if (cam) b.AppendLine(cam.orthographic ? string.Format(inv, "  camera orthographic, size {0:0.##}", cam.orthographicSize) : string.Format(inv, "  camera perspective, field of view {0:0.##}", cam.fieldOfView));
+		UIButton button = go.GetComponent<UIButton>();
+		if (button) b.AppendLine("  button " + (button.controlIsEnabled ? "enabled" : "disabled"));
+		string[] children = go.transform.Cast<Transform>().Select(c => c.gameObject.name).ToArray();
+		if (children.Length > 0) b.AppendLine("  children " + string.Join(", ", children));
 		return b.ToString();
 	}
 }

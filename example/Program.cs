@@ -8,7 +8,7 @@ using UnityEngine;
 
 public static class Program {
 	const string Help = "commands: frames N | key NAME [N] | click X Y | drag X1 Y1 X2 Y2 [N] | tap OBJECT | "
-		+ "call OBJECT METHOD [ARG] | set OBJECT FIELD VALUE | show | quit";
+		+ "call OBJECT METHOD [ARG] | set OBJECT FIELD VALUE | show [OBJECT] | quit";
 
 	public static void Main(string[] args) {
 		string prefs = "prefs.txt";
@@ -58,7 +58,7 @@ public static class Program {
 			case "tap": Host.Tap(w[1]); break;
 			case "call": Host.Call(w[1], w[2], w.Length > 3 ? w[3] : null); break;
 			case "set": Host.Set(w[1], w[2], w[3]); break;
-			case "show": Console.Write(Host.Show()); break;
+			case "show": Console.Write(w.Length > 1 ? Host.Show(string.Join(" ", w.Skip(1))) : Host.Show()); break;
 			default: throw new ArgumentException("unknown command " + w[0]);
 		}
 	}
