@@ -73,16 +73,9 @@ public static class Host {
 		return GameObject.Find(name) ?? Engine.objects.FirstOrDefault(o => o.name == name) ?? throw new ArgumentException("no object " + name);
 	}
 
-	// Active and not on a panel that was dismissed off screen.
-	static bool Visible(GameObject go) {
-		for (Transform t = go.transform; t; t = t.parent)
-			if (t.GetComponent<UIPanel>() is UIPanel p && p && !p.shown) return false;
-		return go.active;
-	}
-
 	// The user taps the object: its EZ GUI control, or OnMouseUp, as the input of one frame.
 	public static void Tap(string name) {
-		GameObject go = Engine.objects.FirstOrDefault(o => o.name == name && Visible(o)) ?? throw new ArgumentException("nothing shown named " + name);
+		GameObject go = Engine.objects.FirstOrDefault(o => o.name == name && UIPanel.OnScreen(o)) ?? throw new ArgumentException("nothing shown named " + name);
 		UIButton button = go.GetComponent<UIButton>();
 		if (button) button.Tap();
 		else go.SendMessage("OnMouseUp", SendMessageOptions.DontRequireReceiver);
@@ -113,7 +106,7 @@ public static class Host {
 	// What a user sees: the scene, visible labels, panels shown, the selected cube and the music.
 	public static SortedDictionary<string, string> Snapshot() {
 		SortedDictionary<string, string> s = new SortedDictionary<string, string> { ["scene"] = Application.loadedLevel.ToString() };
-		foreach (GameObject go in Engine.objects.Where(Visible)) {
+		foreach (GameObject go in Engine.objects.Where(UIPanel.OnScreen)) {
 			SpriteText sprite = go.GetComponent<SpriteText>();
 			UIPanel panel = go.GetComponent<UIPanel>();
 			string text = sprite ? sprite.text : go.guiText?.text;
@@ -144,7 +137,9 @@ public static class Host {
 		return b.ToString();
 	}
 
-	static string Rgba(Color c) { return string.Format(inv, "({0:0.##}, {1:0.##}, {2:0.##}, {3:0.##})", c.r, c.g, c.b, c.a); }
+	static string Look(Color c, Texture t) {
+		return string.Format(inv, "colour ({0:0.##}, {1:0.##}, {2:0.##}, {3:0.##}), texture {4}", c.r, c.g, c.b, c.a, t ? t.name : "none");
+	}
 
 	// Euler angles in the engine's order (z, then x, then y), from where the rotation takes the axes.
 	static Vector3 Euler(Quaternion q) {
@@ -157,12 +152,12 @@ public static class Host {
 	public static string Show(string name) {
 		GameObject go = Named(name);
 		StringBuilder b = new StringBuilder();
-		b.AppendLine(name + ": active " + go.active + ", on screen " + Visible(go));
+		b.AppendLine(name + ": active " + go.active + ", on screen " + UIPanel.OnScreen(go));
 		b.AppendLine("  position " + go.transform.position + ", rotation " + Euler(go.transform.rotation));
 		b.AppendLine("  components " + string.Join(", ", go.GetComponents(typeof(Component)).Select(c => c.GetType().Name)));
 		Material m = go.renderer ? go.renderer.sharedMaterial : null;
-		if (go.renderer) b.AppendLine("  renderer " + (go.renderer.enabled ? "on" : "off") + (m ? ", colour " + Rgba(m.color) + ", texture " + (m.mainTexture ? m.mainTexture.name : "none") : ""));
-		if (go.guiTexture) b.AppendLine("  GUITexture colour " + Rgba(go.guiTexture.color) + ", texture " + (go.guiTexture.texture ? go.guiTexture.texture.name : "none"));
+		if (go.renderer) b.AppendLine("  renderer " + (go.renderer.enabled ? "on" : "off") + (m ? ", " + Look(m.color, m.mainTexture) : ""));
+		if (go.guiTexture) b.AppendLine("  GUITexture " + Look(go.guiTexture.color, go.guiTexture.texture));
 		Camera cam = go.GetComponent<Camera>();
 		if (cam) b.AppendLine(cam.orthographic ? string.Format(inv, "  camera orthographic, size {0:0.##}", cam.orthographicSize) : string.Format(inv, "  camera perspective, field of view {0:0.##}", cam.fieldOfView));
 		UIButton button = go.GetComponent<UIButton>();

@@ -6,6 +6,13 @@ using UnityEngine;
 public class UIPanel : MonoBehaviour {
 	public bool deactivateAllOnDismiss;
 	public bool shown { get; internal set; }
+
+	// Active and not on a panel that was dismissed off screen.
+	public static bool OnScreen(GameObject go) {
+		for (Transform t = go.transform; t; t = t.parent)
+			if (t.GetComponent<UIPanel>() is UIPanel p && !p.shown) return false;
+		return go.active;
+	}
 }
 
 public class UIPanelManager : MonoBehaviour {

@@ -221,20 +221,12 @@ namespace UnityEngine {
 		static void Activate() {
 			foreach (GameObject go in objects.ToArray())
 				if (!go.active)
-					foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>()) b.enabledSeen = false;
+					foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>()) b.enabledSeen = b.visibleSeen = false;
 			Each(b => !b.awoken && (b.awoken = true), "Awake");
 			Each(b => !b.enabledSeen && (b.enabledSeen = true), "OnEnable");
 		}
 
 		static void Start() { Each(b => !b.started && (b.started = true), "Start"); }
-
-		// Drawn: active, with an enabled renderer, and not on an EZ GUI panel dismissed off screen.
-		static bool OnScreen(MonoBehaviour b) {
-			if (!b.gameObject.active || !b.renderer || !b.renderer.enabled) return false;
-			for (Transform t = b.transform; t; t = t.parent)
-				if (t.GetComponent<UIPanel>() is UIPanel p && !p.shown) return false;
-			return true;
-		}
 
 		// One frame: Awake, OnEnable and Start, Update and LateUpdate, the same calls for what became
 		// active during them, OnBecameVisible as the frame is drawn, then a pending load, whose scene
@@ -247,10 +239,12 @@ namespace UnityEngine {
 			Each(b => true, "LateUpdate");
 			Activate();
 			Start();
-			foreach (GameObject go in objects.ToArray())
-				foreach (MonoBehaviour b in go.components.OfType<MonoBehaviour>())
-					if (!OnScreen(b)) b.visibleSeen = false;
-			Each(b => !b.visibleSeen && OnScreen(b) && (b.visibleSeen = true), "OnBecameVisible");
+			// Drawn: an enabled renderer, not on an EZ GUI panel dismissed off screen.
+			Each(b => {
+				bool was = b.visibleSeen;
+				b.visibleSeen = b.renderer && b.renderer.enabled && UIPanel.OnScreen(b.gameObject);
+				return b.visibleSeen && !was;
+			}, "OnBecameVisible");
 			if (pendingLevel >= 0) {
 				int level = pendingLevel;
 				pendingLevel = -1;
