@@ -86,6 +86,8 @@ public class GameTests {
 		Assert.Equal(1, Application.loadedLevel);
 
 		SpinMenuItem smi = Level(5);
+		Host.Key(KeyCode.LeftArrow);
+		Host.Frames(70);
 		Select(smi.cubes[0]);
 		Host.Key(KeyCode.UpArrow);
 		Host.Frames(40);

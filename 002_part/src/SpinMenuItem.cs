@@ -1054,6 +1054,7 @@ public class SpinMenuItem : MonoBehaviour
        dirtyUpdate = false;
        prevDiff = 1000999.0f;
        numSpins++;
+       SaveQbPositions();
 
        if(PlayerPrefs.GetInt("impossibleMode", 0) == 1)
        {
