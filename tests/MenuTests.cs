@@ -67,6 +67,7 @@ public class MenuTests {
 		Assert.Equal("open http://twitter.com/examplestudio\n", Support.Printed(() => Host.Click(50, 30)).Replace("\r", ""));
 		Assert.Contains("twitter.com", Support.Printed(() => Host.Drag(50, 30, 50, 300, 3)));
 		Assert.Equal("", Support.Printed(() => Host.Drag(150, 300, 150, 30, 3)));
+		Assert.Equal("open http://www.youtube.com/user/examplestudio\n", Support.Printed(() => Host.Drag(50, 30, 150, 30, 3)).Replace("\r", ""));
 	}
 
 	[Fact]

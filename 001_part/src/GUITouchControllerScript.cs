@@ -51,10 +51,9 @@ public class GUITouchControllerScript : MonoBehaviour {
 				if(prevFrameElement!=null && guiElementHit!=prevFrameElement){
 				// performs an OnMouseExit
 					prevFrameElement.SendMessage("OnMouseExit",SendMessageOptions.DontRequireReceiver);
-					// Clearing both flags lets the new element receive OnMouseOver further down in
-					// this same frame.
+					// Clearing the over flag lets the new element receive OnMouseOver further down in
+					// this same frame. The down flag stays set so the release is still reported.
 					wasMouseOverInPrevFrame=false;
-					wasMouseDownInPrevFrame=false;
 				}
 				// OnMouseOver is sent once on entering an element, not on every frame the pointer
 				// stays on it.
