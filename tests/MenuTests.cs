@@ -71,22 +71,22 @@ public class MenuTests {
 	}
 
 	[Fact]
-	public void AGroupButtonIsEnabledOnceItsGroupHasFiveLevelsWithMoves() {
-		string review = Support.Printed(() => Menu(true, ("pillar_moves", 4), ("ledge_moves", 4), ("fork_moves", 4), ("twist_moves", 4), ("gate_moves", 4), ("rod_moves", 4)));
+	public void AGroupButtonIsEnabledOnceTheGroupBeforeItHasFiveLevelsWithMoves() {
+		string review = Support.Printed(() => Menu(true, ("pebble_moves", 4), ("step_moves", 4), ("corner_moves", 4), ("bench_moves", 4), ("perch_moves", 4), ("rod_moves", 4)));
 		Assert.Contains("review prompt", review);
-		Assert.True(Support.Get<UIButton>("Group2").controlIsEnabled);
-		Assert.False(Support.Get<UIButton>("Group1").controlIsEnabled);
-		Host.Tap("Group1");
-		Host.Frames(40);
-		Assert.Equal(1, Application.loadedLevel);
+		Assert.True(Support.Get<UIButton>("Group1").controlIsEnabled);
+		Assert.False(Support.Get<UIButton>("Group2").controlIsEnabled);
 		Host.Tap("Group2");
 		Host.Frames(40);
-		Assert.Equal(4, Application.loadedLevel);
+		Assert.Equal(1, Application.loadedLevel);
+		Host.Tap("Group1");
+		Host.Frames(40);
+		Assert.Equal(3, Application.loadedLevel);
 	}
 
 	[Fact]
 	public void OptionsSetAndSaveVolumesResetClearsRecordsAndCancelRestoresThem() {
-		Menu(false, ("musicVol", 5), ("sfxVol", 2), ("resumeLevel", 0), ("pebble_moves", 3), ("pillar_moves", 4), ("ledge_moves", 4), ("fork_moves", 4), ("twist_moves", 4), ("gate_moves", 4));
+		Menu(false, ("musicVol", 5), ("sfxVol", 2), ("resumeLevel", 0), ("pebble_moves", 3), ("rod_moves", 4), ("hook_moves", 4), ("plus_moves", 4), ("stair_moves", 4), ("arch_moves", 4));
 		Assert.True(Support.Get<UIButton>("Group2").controlIsEnabled);
 		Assert.True(Support.Get<UIButton>("Resume").controlIsEnabled);
 		Host.Tap("Options");
@@ -151,6 +151,9 @@ public class MenuTests {
 		string level = bg.levels.text.Split('>').Where(l => l.Split(':')[0].EndsWith("_" + bg.currGroup)).ElementAt(bg.currLevel);
 		Assert.InRange(bg.currGroup, 1, 4);
 		Assert.Equal(level.Split(',').Length, shown);
+		bg.currGroup = 4;
+		bg.currLevel = 1;
+		Assert.Equal("bridge_4", bg.levels.text.Split('>')[bg.GetSelectedLevel()].Split(':')[0]);
 		Material shape = Support.Get("BgCube0").renderer.sharedMaterial;
 		Assert.True(shape.color.a <= 0);
 		Host.Frames(239);

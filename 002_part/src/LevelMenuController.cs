@@ -50,7 +50,7 @@ public class LevelMenuController : MonoBehaviour
 	public float pauseTime = 3;
 
 	/// <summary>
-	/// Adds the sizes of groups 0 to 2 that come before currGroup, then currLevel; e.g. group 2
+	/// Adds the sizes of groups 0 to 3 that come before currGroup, then currLevel; e.g. group 2
 	/// with 10 and 12 earlier levels, level 3 gives 25.
 	/// </summary>
 	public virtual int GetSelectedLevel()
@@ -65,6 +65,9 @@ public class LevelMenuController : MonoBehaviour
 
 		if (currGroup > 2)
 			levelIndex += groups[2].length;
+
+		if (currGroup > 3)
+			levelIndex += groups[3].length;
 
 		levelIndex += currLevel;
 

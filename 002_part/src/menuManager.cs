@@ -429,12 +429,12 @@ public class setupGroupLevelBtns : MonoBehaviour
 		foreach (UIButton ub in levelBtns)
 		{
 			// Button 0 is never changed, and buttons past index 5 are ignored. Button g is enabled
-			// once its own group has at least 5 levels with saved moves.
+			// once the group before it has at least 5 levels with saved moves.
 			if(g>0 && g<6)
 			{
 				if(ub != null)
 				{
-					if(groupCount[g] < 5)
+					if(groupCount[g-1] < 5)
 						ub.controlIsEnabled = false;
 					else
 						ub.controlIsEnabled = true;
