@@ -26,11 +26,11 @@ public class GUITouchControllerScript : MonoBehaviour {
             return null;
 
         // Don't detect this GUI if there is no GUILayer
-        GUILayer gUILayer = camera.GetComponent(typeof(GUILayer)) as GUILayer;
-        if (!(gUILayer))
+        GUILayer guiLayer = camera.GetComponent(typeof(GUILayer)) as GUILayer;
+        if (!(guiLayer))
             return null;
 
-        return gUILayer.HitTest(mousePosition);
+        return guiLayer.HitTest(mousePosition);
     }
 
     // Use this for initialization

@@ -152,13 +152,13 @@ public class LevelMenuController : MonoBehaviour
 			// id counts every entry, so completed follows file order, not group order.
 			id += 1;
 
-			string[] states = str[1].Split(',');
+			string[] slots = str[1].Split(',');
 
 			UnityScript.Lang.Array tempArray = new UnityScript.Lang.Array();
-			foreach (string s in states)
+			foreach (string s in slots)
 			{
-				string[] advState = s.Split(' ');
-				tempArray.Push(new Vector3(int.Parse(advState[0]), int.Parse(advState[1]), int.Parse(advState[2])));
+				string[] coords = s.Split(' ');
+				tempArray.Push(new Vector3(int.Parse(coords[0]), int.Parse(coords[1]), int.Parse(coords[2])));
 			}
 			shapes[gi].Push(tempArray);
 		}

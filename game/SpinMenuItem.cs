@@ -479,22 +479,22 @@ public class SpinMenuItem : MonoBehaviour
   }
 	
   Array vOriginTmp = new Array();
-  Array xyzzyTmp;
+  Array coords;
 
-  foreach(string xyzzy in tempTextArray[1].Split(','))
+  foreach(string slot in tempTextArray[1].Split(','))
   {
-   xyzzyTmp = new Array();
-   xyzzyTmp = xyzzy.Split(' ');
+   coords = new Array();
+   coords = slot.Split(' ');
    if(camOffset == false)
     vOriginTmp.Push(new Vector3(
-			       int.Parse((string)xyzzyTmp[0]),
-			       int.Parse((string)xyzzyTmp[1]),
-			       int.Parse((string)xyzzyTmp[2])));
+			       int.Parse((string)coords[0]),
+			       int.Parse((string)coords[1]),
+			       int.Parse((string)coords[2])));
    else
     vOriginTmp.Push(new Vector3(
-			       int.Parse((string)xyzzyTmp[0]) - 0.5f,
-			       int.Parse((string)xyzzyTmp[1]) - 0.5f,
-			       int.Parse((string)xyzzyTmp[2]) - 0.5f));
+			       int.Parse((string)coords[0]) - 0.5f,
+			       int.Parse((string)coords[1]) - 0.5f,
+			       int.Parse((string)coords[2]) - 0.5f));
   }
 
   vOrigins = (Vector3[])vOriginTmp.ToBuiltin(typeof(Vector3));
@@ -515,7 +515,7 @@ public class SpinMenuItem : MonoBehaviour
 
   i = 0;
 
-  Array origins_circa = new Array();
+  Array originsTmp = new Array();
   // One random cube prefab is created per slot. They are collected below by the "cube" tag, so
   // that tag must be on each prefab and on nothing else in the scene.
   int randCube = (int)Mathf.Round(Random.value * (qubes.Length - 0.1f) - 0.5f);
@@ -538,7 +538,7 @@ public class SpinMenuItem : MonoBehaviour
    
    newObj.transform.parent = item.transform;
    newObj.active = true;
-   origins_circa.Push(newObj);
+   originsTmp.Push(newObj);
    i++;
 	
    Instantiate(qubes[randCube]);
@@ -547,7 +547,7 @@ public class SpinMenuItem : MonoBehaviour
 
   i = 0;
 
-  origins = (GameObject[])origins_circa.ToBuiltin(typeof(GameObject));
+  origins = (GameObject[])originsTmp.ToBuiltin(typeof(GameObject));
   cubes = GameObject.FindGameObjectsWithTag("cube");
 
   if (tuteOne)
