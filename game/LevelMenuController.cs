@@ -105,8 +105,7 @@ public class LevelMenuController : MonoBehaviour
 			int gi = int.Parse(nameArray[1]);
 			groups[gi].Push(nameArray[0]);
 
-			string name_s = null;
-			name_s = nameArray[0];
+			string name_s = nameArray[0];
 
 			// Any moves value other than the 1000 default counts the level as played for its
 			// group.
@@ -196,12 +195,11 @@ public class LevelMenuController : MonoBehaviour
 		int cubeCounter = 0;
 		foreach (Vector3 a in (UnityScript.Lang.Array)shapes[g][l])
 		{
-			Vector3 x = new Vector3(a.x, a.y, a.z);
 			// Only groups 0 and 2 shift by half a unit; e.g. (1,1,1) becomes (0.5,0.5,0.5).
 			if (g == 0 || g == 2)
-				cubes[cubeCounter].transform.position = x - new Vector3(0.5f, 0.5f, 0.5f);
+				cubes[cubeCounter].transform.position = a - new Vector3(0.5f, 0.5f, 0.5f);
 			else
-				cubes[cubeCounter].transform.position = x;
+				cubes[cubeCounter].transform.position = a;
 
 			cubes[cubeCounter].active = true;
 

@@ -387,7 +387,6 @@ public class SpinMenuItem : MonoBehaviour
  {
   labelLabel.text = "start";
 
-  float msmVol = PlayerPrefs.GetInt("musicVol",1)/10.0f;
   float sfxVol = PlayerPrefs.GetInt("sfxVol",10)/12.0f;
 
   sfxBump.volume = sfxVol;
@@ -395,10 +394,9 @@ public class SpinMenuItem : MonoBehaviour
   sfxWin.volume = sfxVol;
   if(sfxCube != null) sfxCube.volume = sfxVol;
 	
-  Array tempLevels = new Array();
   // Levels are separated by '>'. Each reads "name_group:x y z,x y z,...", with one integer triple
   // per home slot.
-  tempLevels = levels.text.Split('>');
+  Array tempLevels = levels.text.Split('>');
 	
   levelIndex = PlayerPrefs.GetInt("levelToLoad",0);
 
@@ -420,18 +418,14 @@ public class SpinMenuItem : MonoBehaviour
      PlayerPrefs.GetInt("storyLevel", 0) < levelIndex)
    PlayerPrefs.SetInt("storyLevel",levelIndex);
 	
-  Array tempText = new Array();
-  string[] tempTextArray = null;
-
   levelText = (string)tempLevels[levelIndex];
-  tempText = levelText.Split(':');
-  tempTextArray = (string[])tempText.ToBuiltin(typeof(string));
+  string[] tempTextArray = levelText.Split(':');
 
-  levelName = tempTextArray[0].Split('_')[0] as string;
+  levelName = tempTextArray[0].Split('_')[0];
 
   PlayerPrefs.SetInt("replayLevel",0);
 
-  int currGroup = int.Parse(tempTextArray[0].Split('_')[1] as string);
+  int currGroup = int.Parse(tempTextArray[0].Split('_')[1]);
   PlayerPrefs.SetInt("currPlayGroup", currGroup); 
   
   // Groups 0, 2 and 4 put slots and random positions on a half-unit grid by shifting every
@@ -441,20 +435,17 @@ public class SpinMenuItem : MonoBehaviour
    currGroup == 2 ||
    currGroup == 4;
 
-  string groupToMeasure = tempTextArray[0].Split('_')[1] as string;
+  string groupToMeasure = tempTextArray[0].Split('_')[1];
   // Counts levels of this group that have a recorded best move count. 1000 is the "never finished"
   // value used by every score key, and this level counts too if it was finished before.
   foreach(string obj in tempLevels)
   {
-   Array tempText2 = new Array();
-   tempText2 = obj.Split(':');
-   string[] tempTextArray2 = (string[])tempText2.ToBuiltin(typeof(string));
+   string[] tempTextArray2 = obj.Split(':');
 
-   Array tempName = new Array();
-   tempName = tempTextArray2[0].Split('_');
+   string[] tempName = tempTextArray2[0].Split('_');
 
-   if(tempName[1] as string == groupToMeasure)
-    if(PlayerPrefs.GetInt((tempName[0] as string) + "_moves",1000) != 1000)
+   if(tempName[1] == groupToMeasure)
+    if(PlayerPrefs.GetInt(tempName[0] + "_moves",1000) != 1000)
      groupCompleted++;
   }
 
@@ -479,22 +470,20 @@ public class SpinMenuItem : MonoBehaviour
   }
 	
   Array vOriginTmp = new Array();
-  Array coords;
 
   foreach(string slot in tempTextArray[1].Split(','))
   {
-   coords = new Array();
-   coords = slot.Split(' ');
+   string[] coords = slot.Split(' ');
    if(camOffset == false)
     vOriginTmp.Push(new Vector3(
-			       int.Parse((string)coords[0]),
-			       int.Parse((string)coords[1]),
-			       int.Parse((string)coords[2])));
+			       int.Parse(coords[0]),
+			       int.Parse(coords[1]),
+			       int.Parse(coords[2])));
    else
     vOriginTmp.Push(new Vector3(
-			       int.Parse((string)coords[0]) - 0.5f,
-			       int.Parse((string)coords[1]) - 0.5f,
-			       int.Parse((string)coords[2]) - 0.5f));
+			       int.Parse(coords[0]) - 0.5f,
+			       int.Parse(coords[1]) - 0.5f,
+			       int.Parse(coords[2]) - 0.5f));
   }
 
   vOrigins = (Vector3[])vOriginTmp.ToBuiltin(typeof(Vector3));
@@ -827,7 +816,7 @@ public class SpinMenuItem : MonoBehaviour
      }
      else if (oneFingerSwiping && winRotBegin)
      {
-      Vector3 tempvec = ((Vector3)(inTouch - oneFingerSwipe));
+      Vector3 tempvec = inTouch - oneFingerSwipe;
       // During a drag the axis only updates after more than 3 pixels, so a held pointer keeps the
       // last spin.
       if (tempvec.magnitude > 3)
@@ -965,7 +954,7 @@ public class SpinMenuItem : MonoBehaviour
     }
     else if(oneFingerSwiping  && hintRotBegin)
     {
-     Vector3 tempvec = ((Vector3)(inTouch - oneFingerSwipe));
+     Vector3 tempvec = inTouch - oneFingerSwipe;
      if(tempvec.magnitude > 3)
      {
       rotAxis = Vector3.Cross(new Vector3(tempvec.x, 
@@ -1154,7 +1143,7 @@ public class SpinMenuItem : MonoBehaviour
     {
      Vector2 gPos;
 
-     gPos = (Vector2)pCamera.WorldToScreenPoint(selected.transform.position);
+     gPos = pCamera.WorldToScreenPoint(selected.transform.position);
      Rect inset = selectRing.pixelInset;
      inset.x = gPos.x - 
       inset.width * 0.5f;
@@ -1716,7 +1705,7 @@ public class SpinMenuItem : MonoBehaviour
   RaycastHit hit = new RaycastHit();
 
   if(Physics.Raycast(ray, out hit, 300, mask))
-   return (GameObject)hit.collider.gameObject;
+   return hit.collider.gameObject;
 
   return null;
  }

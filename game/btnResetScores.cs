@@ -56,8 +56,7 @@ public class btnResetScores : MonoBehaviour
 			string[] str = z.Split(':');
 
 			string[] nameArray = str[0].Split('_');
-			string name_s = null;
-			name_s = nameArray[0];
+			string name_s = nameArray[0];
 
 			// Writing 1000, the default other readers treat as unplayed, clears medals and counts.
 			PlayerPrefs.SetFloat(name_s + "_time", 1000);

@@ -105,9 +105,8 @@ public class genLevelManager : MonoBehaviour
 		{
 			string[] line;
 			line = line2.Split(":"[0]);
-			string[] arr = line;
 			string[] level;
-			level = arr[0].Split("_"[0]);
+			level = line[0].Split("_"[0]);
 			int gr = int.Parse(level[1]);
 			groups[gr].Push(level[0]);
 			
@@ -390,9 +389,8 @@ public class setupGroupLevelBtns : MonoBehaviour
 		{
 			string[] line;
 			line = line2.Split(":"[0]);
-			string[] arr = line;
 			string[] level;
-			level = arr[0].Split("_"[0]);
+			level = line[0].Split("_"[0]);
 			int gr = int.Parse(level[1]);
 			groups[gr].Push(level[0]);
 			
@@ -627,7 +625,7 @@ public class loadMainMenu : MonoBehaviour
     public void Update ()
 	{
         // This runs on the first frame, so enabling this component loads the main menu at once.
-        LevelLoader levelLoader = GetComponent("LevelLoader") as LevelLoader;   //Retrieves the level loader ass a component object
+        LevelLoader levelLoader = GetComponent("LevelLoader") as LevelLoader;   //Retrieves the level loader as a component object
 		
 		levelLoader.LoadMainMenu();   //calls the component function contained inside button
 	}
@@ -648,7 +646,7 @@ public class AudioSequencer : MonoBehaviour
 		// This keeps the sequencer and its music playing across scene loads.
 		DontDestroyOnLoad(this);
 		// Volume is stored as an integer from 0 to 10. The default 4 gives 0.4.
-		mVol=((float)PlayerPrefs.GetInt("musicVol",4))/10.0f;
+		mVol=PlayerPrefs.GetInt("musicVol",4)/10.0f;
 		playing = false;
     }
 	
@@ -695,7 +693,7 @@ public class AudioSequencer : MonoBehaviour
 	//Sets the volume of the background music
 	public void SetVolume()
 	{
-		mVol = ((float)PlayerPrefs.GetInt("musicVol",4))/10.0f;
+		mVol = PlayerPrefs.GetInt("musicVol",4)/10.0f;
 		mm.volume=mVol;
 	}
 	

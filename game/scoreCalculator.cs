@@ -16,7 +16,6 @@ public class scoreCalculator : MonoBehaviour
 		spinScores = new int[5];
 
 		string[] levelArray = levels.text.Split('>');
-		int i = 0;
 		foreach (string z in levelArray)
 		{
 			string[] str = z.Split(':');
@@ -29,7 +28,6 @@ public class scoreCalculator : MonoBehaviour
 			timeScores[gi] += PlayerPrefs.GetFloat(name_s + "_time", 1000);
 			moveScores[gi] += PlayerPrefs.GetInt(name_s + "_moves", 1000);
 			spinScores[gi] += PlayerPrefs.GetInt(name_s + "_spins", 1000);
-			i += 1;
 		}
 	}
 

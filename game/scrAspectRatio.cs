@@ -31,7 +31,6 @@ public class scrAspectRatio : MonoBehaviour {
 
 	void Start () {
 		
-		Resolution res = Screen.currentResolution;
 
 		
 		//std ratio

@@ -23,11 +23,8 @@ namespace UnityEngine {
 		public static bool GetMouseButtonUp(int button) { return button == 0 && mouseUp; }
 	}
 
-	public struct Resolution { public int width, height; }
-
 	public static class Screen {
 		public static int width = 1024, height = 768;
-		public static Resolution currentResolution { get { return new Resolution { width = width, height = height }; } }
 	}
 
 	public enum RuntimePlatform { OSXPlayer, IPhonePlayer }
